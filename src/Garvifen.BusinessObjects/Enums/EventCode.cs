@@ -1,0 +1,7 @@
+namespace Garvifen.BusinessObjects.Enums
+{
+    public enum EventCode
+    {
+        PaymentReceiverStateConreolCodeException
+    }
+}

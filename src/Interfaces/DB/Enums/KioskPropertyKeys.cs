@@ -1,0 +1,9 @@
+namespace Interfaces.DB.Enums
+{
+    public enum KioskPropertyKeys
+    {
+        DevicePoolingInterval,
+        InsertSerialNumber,
+        InsertZeroSerialNumber
+    }
+}

@@ -1,0 +1,7 @@
+namespace Interfaces.Device
+{
+    public enum DeviceType
+    {
+        CashAcceptor
+    }
+}

@@ -1,0 +1,7 @@
+namespace Interfaces.Event
+{
+    public interface IEventsSender
+    {
+        void ForceSendEventsToServer();
+    }
+}

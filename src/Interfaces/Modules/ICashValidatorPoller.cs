@@ -1,0 +1,6 @@
+namespace Interfaces.Modules
+{
+    public interface ICashValidatorPoller
+    {
+    }
+}
