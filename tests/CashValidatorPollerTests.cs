@@ -62,8 +62,8 @@ namespace CashValidatorPoller.Tests
                 WaitFor(() => receiver.Errors.Count == 2);
                 Assert.EndsWith("SerialNumber = SN2", database.Events[1].Description);
 
-                File.WriteAllText("validator.txt", "CCNET;");
                 var emptyWritten = DateTime.Now;
+                File.WriteAllText("validator.txt", "CCNET;");
                 WaitFor(() => database.Devices[database.Devices.Count - 1].Item3 == string.Empty);
                 Assert.True(DateTime.Now - emptyWritten >= TimeSpan.FromSeconds(15));
                 Assert.Equal(2, database.Events.Count);
