@@ -58,6 +58,9 @@ namespace CashValidatorPoller.Tests
                 WaitFor(() => database.Devices.Count > devices + 1);
                 Assert.Single(database.Events);
 
+                DependencyManager.Register<IDBKioskDeviceManager>(null);
+                Thread.Sleep(2000);
+                DependencyManager.Register<IDBKioskDeviceManager>(database);
                 File.WriteAllText("validator.txt", "CCNET;SN2");
                 WaitFor(() => receiver.Errors.Count == 2);
                 Assert.EndsWith("SerialNumber = SN2", database.Events[1].Description);

@@ -123,82 +123,96 @@ namespace CashValidatorPoller
         private void CashValidatorPollerThread()
         {
             int devicePollingInterval;
-            if (int.TryParse(_dbKioskData.GetKioskProperty(KioskPropertyKeys.DevicePoolingInterval), out devicePollingInterval))
+            try
             {
-                if (devicePollingInterval != _devicePoolingInverval)
+                if (int.TryParse(_dbKioskData.GetKioskProperty(KioskPropertyKeys.DevicePoolingInterval), out devicePollingInterval))
                 {
-                    _devicePoolingInverval = devicePollingInterval;
+                    if (devicePollingInterval != _devicePoolingInverval)
+                    {
+                        _devicePoolingInverval = devicePollingInterval;
+                    }
                 }
+            }
+            catch (Exception exception)
+            {
+                Logger.Error(exception.Message);
             }
             Logger.Info(string.Format("Интервал опроса купюрника: {0} мин", _devicePoolingInverval));
             var nextCheckValidator = DateTime.Now.AddMinutes(1);
             var cashValidator = DependencyManager.Resolve<IPaymentsReceiver>().Validator;
             while (!_exitEvent.WaitOne(1000))
             {
-                if (cashValidator != null && cashValidator.IsDisabled && nextCheckValidator <= DateTime.Now)
+                try
                 {
-                    if (!cashValidator.IsOpen)
+                    if (cashValidator != null && cashValidator.IsDisabled && nextCheckValidator <= DateTime.Now)
                     {
-                        cashValidator.Open();
-                    }
-
-                    var failRetryCount = 0;
-
-                    Policy.HandleResult<bool>(empty => empty)
-                        .WaitAndRetry(new[]
-                                      {
-                                        TimeSpan.FromSeconds(5),
-                                        TimeSpan.FromSeconds(10)
-                                      }, (empty, timespan) =>
-                                         {
-                                             if (empty.Result)
-                                             {
-                                                 Logger.InfoFormat("Купюрник вернул пустой серийный номер. Следующая попытка через {0} секунд.", timespan.TotalSeconds);
-                                             }
-                                         })
-                        .Execute(() =>
-                                 {
-                                     if (cashValidator.IsDisabled)
-                                     {
-                                         cashValidator.Identify();
-                                         return string.IsNullOrEmpty(cashValidator.SerialNumber);
-                                     }
-                                     failRetryCount++;
-                                     return true;
-                                 }
-                        );
-
-                    if (failRetryCount == 3)
-                    {
-                        Logger.Info("Не удалось проверить серийный номер купюрника");
-                    }
-                    else
-                    {
-                        var checkSerialNumber = _dbKioskData.GetKioskProperty(KioskPropertyKeys.InsertSerialNumber);
-                        var checkZerroSerialNumber = _dbKioskData.GetKioskProperty(KioskPropertyKeys.InsertZeroSerialNumber);
-                        var useCheckSerialNumberChanged = checkSerialNumber == "1" || string.IsNullOrEmpty(checkSerialNumber);
-                        var useCheckZeroSerialNumberChanged = checkZerroSerialNumber == "1"; //Если отсутствует то равно "0"
-                        var deviceManager = DependencyManager.Resolve<IDBKioskDeviceManager>();
-                        var lastSerial = !useCheckZeroSerialNumberChanged ? deviceManager.GetLastSerial(DeviceType.CashAcceptor, true) : string.Empty;
-
-                        if (deviceManager.AddToKioskDevices(DeviceType.CashAcceptor, cashValidator.PartNumber, cashValidator.SerialNumber, string.Empty, false))
+                        if (!cashValidator.IsOpen)
                         {
-                            // если серийник должен проверятся и он изменился
-                            // или если должен учитываться пустой серийник и он пустой, то фиксируем смену серийника.
-                            if (useCheckSerialNumberChanged && !string.IsNullOrEmpty(cashValidator.SerialNumber) && lastSerial != cashValidator.SerialNumber ||
-                                useCheckZeroSerialNumberChanged && string.IsNullOrEmpty(cashValidator.SerialNumber))
-                            {
-                                string sDescription = String.Format("Произошла смена серийного номера купюроприменика. SerialNumber = {0}", cashValidator.SerialNumber);
-                                EventManager.AddToEventLog(EventSource.APM, EventCode.PaymentReceiverStateConreolCodeException, sDescription);
-                                DependencyManager.Resolve<IEventsSender>().ForceSendEventsToServer();
-                                Logger.InfoFormat(sDescription);
-                                // чтобы не отпускать купюру из черного стакера, если последний серийник не совпадает.
-                                _paymentsReceiver.SetErrorType(PR_ERROR_TYPE.PR_ERROR_TYPE_SERIAL_NUMBER_CHANGED, true, true);
-                            }
+                            cashValidator.Open();
                         }
 
-                        nextCheckValidator = DateTime.Now.AddMinutes(_devicePoolingInverval);
+                        var failRetryCount = 0;
+
+                        Policy.HandleResult<bool>(empty => empty)
+                            .WaitAndRetry(new[]
+                                          {
+                                            TimeSpan.FromSeconds(5),
+                                            TimeSpan.FromSeconds(10)
+                                          }, (empty, timespan) =>
+                                             {
+                                                 if (empty.Result)
+                                                 {
+                                                     Logger.InfoFormat("Купюрник вернул пустой серийный номер. Следующая попытка через {0} секунд.", timespan.TotalSeconds);
+                                                 }
+                                             })
+                            .Execute(() =>
+                                     {
+                                         if (cashValidator.IsDisabled)
+                                         {
+                                             cashValidator.Identify();
+                                             return string.IsNullOrEmpty(cashValidator.SerialNumber);
+                                         }
+                                         failRetryCount++;
+                                         return true;
+                                     }
+                            );
+
+                        if (failRetryCount == 3)
+                        {
+                            Logger.Info("Не удалось проверить серийный номер купюрника");
+                        }
+                        else
+                        {
+                            var checkSerialNumber = _dbKioskData.GetKioskProperty(KioskPropertyKeys.InsertSerialNumber);
+                            var checkZerroSerialNumber = _dbKioskData.GetKioskProperty(KioskPropertyKeys.InsertZeroSerialNumber);
+                            var useCheckSerialNumberChanged = checkSerialNumber == "1" || string.IsNullOrEmpty(checkSerialNumber);
+                            var useCheckZeroSerialNumberChanged = checkZerroSerialNumber == "1"; //Если отсутствует то равно "0"
+                            var deviceManager = DependencyManager.Resolve<IDBKioskDeviceManager>();
+                            var lastSerial = !useCheckZeroSerialNumberChanged ? deviceManager.GetLastSerial(DeviceType.CashAcceptor, true) : string.Empty;
+
+                            if (deviceManager.AddToKioskDevices(DeviceType.CashAcceptor, cashValidator.PartNumber, cashValidator.SerialNumber, string.Empty, false))
+                            {
+                                // если серийник должен проверятся и он изменился
+                                // или если должен учитываться пустой серийник и он пустой, то фиксируем смену серийника.
+                                if (useCheckSerialNumberChanged && !string.IsNullOrEmpty(cashValidator.SerialNumber) && lastSerial != cashValidator.SerialNumber ||
+                                    useCheckZeroSerialNumberChanged && string.IsNullOrEmpty(cashValidator.SerialNumber))
+                                {
+                                    string sDescription = String.Format("Произошла смена серийного номера купюроприменика. SerialNumber = {0}", cashValidator.SerialNumber);
+                                    EventManager.AddToEventLog(EventSource.APM, EventCode.PaymentReceiverStateConreolCodeException, sDescription);
+                                    DependencyManager.Resolve<IEventsSender>().ForceSendEventsToServer();
+                                    Logger.InfoFormat(sDescription);
+                                    // чтобы не отпускать купюру из черного стакера, если последний серийник не совпадает.
+                                    _paymentsReceiver.SetErrorType(PR_ERROR_TYPE.PR_ERROR_TYPE_SERIAL_NUMBER_CHANGED, true, true);
+                                }
+                            }
+
+                            nextCheckValidator = DateTime.Now.AddMinutes(_devicePoolingInverval);
+                        }
                     }
+                }
+                catch (Exception exception)
+                {
+                    Logger.Error(exception.Message);
                 }
             }
         }
