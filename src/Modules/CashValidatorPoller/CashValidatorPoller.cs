@@ -25,7 +25,7 @@ namespace CashValidatorPoller
         private ManualResetEvent _exitEvent;
         readonly IDBKioskData _dbKioskData = DependencyManager.Resolve<IDBKioskData>();
         private IDBEventManager _eventManager;
-        private int _devicePoolingInverval = 10;
+        private int _devicePoolingInterval = 10;
         private IPaymentsReceiver _paymentsReceiver;
         public InitializePriority InitPriority
         {
@@ -127,9 +127,9 @@ namespace CashValidatorPoller
             {
                 if (int.TryParse(_dbKioskData.GetKioskProperty(KioskPropertyKeys.DevicePoolingInterval), out devicePollingInterval))
                 {
-                    if (devicePollingInterval != _devicePoolingInverval)
+                    if (devicePollingInterval != _devicePoolingInterval)
                     {
-                        _devicePoolingInverval = devicePollingInterval;
+                        _devicePoolingInterval = devicePollingInterval;
                     }
                 }
             }
@@ -137,7 +137,7 @@ namespace CashValidatorPoller
             {
                 Logger.Error(exception.Message);
             }
-            Logger.Info(string.Format("Интервал опроса купюрника: {0} мин", _devicePoolingInverval));
+            Logger.Info(string.Format("Интервал опроса купюрника: {0} мин", _devicePoolingInterval));
             var nextCheckValidator = DateTime.Now.AddMinutes(1);
             var cashValidator = DependencyManager.Resolve<IPaymentsReceiver>().Validator;
             while (!_exitEvent.WaitOne(1000))
@@ -184,9 +184,9 @@ namespace CashValidatorPoller
                         else
                         {
                             var checkSerialNumber = _dbKioskData.GetKioskProperty(KioskPropertyKeys.InsertSerialNumber);
-                            var checkZerroSerialNumber = _dbKioskData.GetKioskProperty(KioskPropertyKeys.InsertZeroSerialNumber);
+                            var checkZeroSerialNumber = _dbKioskData.GetKioskProperty(KioskPropertyKeys.InsertZeroSerialNumber);
                             var useCheckSerialNumberChanged = checkSerialNumber == "1" || string.IsNullOrEmpty(checkSerialNumber);
-                            var useCheckZeroSerialNumberChanged = checkZerroSerialNumber == "1"; //Если отсутствует то равно "0"
+                            var useCheckZeroSerialNumberChanged = checkZeroSerialNumber == "1"; //Если отсутствует то равно "0"
                             var deviceManager = DependencyManager.Resolve<IDBKioskDeviceManager>();
                             var lastSerial = !useCheckZeroSerialNumberChanged ? deviceManager.GetLastSerial(DeviceType.CashAcceptor, true) : string.Empty;
 
@@ -206,7 +206,7 @@ namespace CashValidatorPoller
                                 }
                             }
 
-                            nextCheckValidator = DateTime.Now.AddMinutes(_devicePoolingInverval);
+                            nextCheckValidator = DateTime.Now.AddMinutes(_devicePoolingInterval);
                         }
                     }
                 }
